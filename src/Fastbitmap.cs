@@ -59,6 +59,7 @@ namespace RalriLin
         {
             LockBitmap();
             pCurrentPixel = (PixelData*)pBase;
+            xLocation = yLocation = 0;
         }
         /// <summary>
         /// Walks pixels row by row from InitCurrentPixel; returns null and unlocks the bitmap after
@@ -66,7 +67,6 @@ namespace RalriLin
         /// </summary>
         public unsafe PixelData* GetNextPixel()
         {
-            PixelData* ret = pCurrentPixel;
             if (xLocation == size.X)
             {
                 xLocation = 0;
@@ -80,11 +80,9 @@ namespace RalriLin
                 // padded.
                 pCurrentPixel = this[0, yLocation];
             }
-            else
-            {
-                xLocation++;
-                pCurrentPixel++;
-            }
+            PixelData* ret = pCurrentPixel;
+            xLocation++;
+            pCurrentPixel++;
             return ret;
         }
 

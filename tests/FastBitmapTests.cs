@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using Xunit;
@@ -38,6 +39,39 @@ namespace RalriLin.Tests
                 Assert.Equal(new Size(3, 2), saved.Size);
             }
             File.Delete(path);
+        }
+
+        [Fact]
+        public void WalkVisitsEveryPixelOnceInRowOrder()
+        {
+            Bitmap bitmap = new Bitmap(3, 2);
+            List<byte> expected = new List<byte>();
+            for (int y = 0; y < 2; y++)
+                for (int x = 0; x < 3; x++)
+                {
+                    bitmap.SetPixel(x, y, Color.FromArgb(255, 10 * (3 * y + x), 0, 0));
+                    expected.Add((byte)(10 * (3 * y + x)));
+                }
+            FastBitmap fb = new FastBitmap(bitmap);
+            for (int walk = 0; walk < 2; walk++)
+            {
+                List<byte> seen = new List<byte>();
+                fb.InitCurrentPixel();
+                for (PixelData* p = fb.GetNextPixel(); p != null; p = fb.GetNextPixel())
+                    seen.Add(p->red);
+                Assert.Equal(expected, seen);
+                Assert.False(fb.locked);
+            }
+
+            List<byte> each = new List<byte>();
+            foreach (PixelData* p in fb)
+                each.Add(p->red);
+            Assert.Equal(expected, each);
+            Assert.False(fb.locked);
+
+            foreach (PixelData* p in fb)
+                break;
+            Assert.False(fb.locked);
         }
     }
 }
