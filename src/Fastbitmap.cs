@@ -156,9 +156,8 @@ namespace RalriLin
             // aligned.
             if (width % 4 != 0) width = 4 * (width / 4 + 1);
 
-            // Pixels are locked as premultiplied ARGB, so colour channels are already scaled by
-            // alpha.
-            bitmapData = bitmap.LockBits(bounds, ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
+            // Pixels are locked as straight ARGB, so colour channels match Color values.
+            bitmapData = bitmap.LockBits(bounds, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             pBase = (byte*)bitmapData.Scan0.ToPointer();
 
             locked = true;
@@ -182,8 +181,6 @@ namespace RalriLin
             Bitmap b = new Bitmap(this.Bitmap);
             ret = new FastBitmap(b);
             if (is_locked)
-                LockBitmap();
-            else
                 LockBitmap();
 
             return ret;

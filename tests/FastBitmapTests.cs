@@ -29,6 +29,7 @@ namespace RalriLin.Tests
             Assert.Equal(Color.FromArgb(255, 1, 2, 3), fb.Bitmap.GetPixel(1, 1));
 
             FastBitmap copy = fb.Duplicate();
+            Assert.False(fb.locked);
             Assert.Equal(new Point(3, 2), copy.Size);
             Assert.Equal(Color.FromArgb(255, 1, 2, 3), copy.Bitmap.GetPixel(1, 1));
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".jpg");
