@@ -11,7 +11,7 @@ namespace RalriLin
     public class FastBitmap
     {
         private Bitmap bitmap;
-        private int width;
+        private int stride;
         private int height;
         private BitmapData bitmapData;
         private int xLocation, yLocation;
@@ -28,8 +28,8 @@ namespace RalriLin
         {
             this.bitmap = bitmap;
             GraphicsUnit units = GraphicsUnit.Pixel;
-            RectangleF btmapArea = bitmap.GetBounds(ref units);
-            size = new Point((int)btmapArea.Width, (int)btmapArea.Height);
+            RectangleF bitmapBounds = bitmap.GetBounds(ref units);
+            size = new Point((int)bitmapBounds.Width, (int)bitmapBounds.Height);
         }
         public void Save(String filename)
         {
@@ -91,9 +91,9 @@ namespace RalriLin
         {
             get
             {
-                // width holds the row stride in bytes, not pixels, so y moves whole rows and x
-                // moves 4-byte pixels.
-                return (PixelData*)(pBase + y * width + x * sizeof(PixelData));
+                // stride is the row length in bytes, not pixels, so y moves whole rows and x moves
+                // 4-byte pixels.
+                return (PixelData*)(pBase + y * stride + x * sizeof(PixelData));
             }
         }
         public FastBitmapEnumerator GetEnumerator()
@@ -103,15 +103,10 @@ namespace RalriLin
         public unsafe void SetPixel(int x, int y, Color c)
         {
             PixelData* pPixel = this[x, y];
-            byte red, green, blue, alpha;
-            red = c.R;
-            green = c.G;
-            blue = c.B;
-            alpha = c.A;
-            pPixel->red = red;
-            pPixel->green = green;
-            pPixel->blue = blue;
-            pPixel->alpha = alpha;
+            pPixel->red = c.R;
+            pPixel->green = c.G;
+            pPixel->blue = c.B;
+            pPixel->alpha = c.A;
         }
         /// <summary>
         /// Blends three parts of this pixel with one part of bmp_m at the same coordinates, e.g.
@@ -144,17 +139,17 @@ namespace RalriLin
         public unsafe void LockBitmap()
         {
             GraphicsUnit units = GraphicsUnit.Pixel;
-            RectangleF bmountBounds = bitmap.GetBounds(ref units);
+            RectangleF bitmapBounds = bitmap.GetBounds(ref units);
 
-            Rectangle bounds = new Rectangle((int)bmountBounds.X, (int)bmountBounds.Y, (int)bmountBounds.Width, (int)bmountBounds.Height);
+            Rectangle bounds = new Rectangle((int)bitmapBounds.X, (int)bitmapBounds.Y, (int)bitmapBounds.Width, (int)bitmapBounds.Height);
 
             // 4 bytes per pixel, so a 100-pixel row is 400 bytes.
-            width = (int)bmountBounds.Width * sizeof(PixelData);
-            height = (int)bmountBounds.Height;
+            stride = (int)bitmapBounds.Width * sizeof(PixelData);
+            height = (int)bitmapBounds.Height;
 
             // Rounds the stride up to a multiple of four bytes; with 4-byte pixels it is already
             // aligned.
-            if (width % 4 != 0) width = 4 * (width / 4 + 1);
+            if (stride % 4 != 0) stride = 4 * (stride / 4 + 1);
 
             // Pixels are locked as straight ARGB, so colour channels match Color values.
             bitmapData = bitmap.LockBits(bounds, ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
