@@ -19,12 +19,12 @@ namespace RalriLin
             // Channel distance is the largest single difference, so thres 10 accepts
             // (100,100,100,100) against (110,95,100,100) but rejects a gap of 11 in any one
             // channel.
-            int diff = (int)Math.Max(Math.Max(Math.Abs(alpha - data.alpha), Math.Abs(red - data.red)), Math.Max(Math.Abs(green - data.green), Math.Abs(blue - data.blue)));
+            int diff = Math.Max(Math.Max(Math.Abs(alpha - data.alpha), Math.Abs(red - data.red)), Math.Max(Math.Abs(green - data.green), Math.Abs(blue - data.blue)));
             return diff <= thres;
         }
         public bool Equal(Color c, int thres)
         {
-            int diff = (int)Math.Max(Math.Max(Math.Abs(alpha - c.A), Math.Abs(red - c.R)), Math.Max(Math.Abs(green - c.G), Math.Abs(blue - c.B)));
+            int diff = Math.Max(Math.Max(Math.Abs(alpha - c.A), Math.Abs(red - c.R)), Math.Max(Math.Abs(green - c.G), Math.Abs(blue - c.B)));
             return diff <= thres;
         }
 
