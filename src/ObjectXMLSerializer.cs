@@ -19,8 +19,7 @@ namespace RalriLin
         /// </summary>
         public virtual object Load(object ObjectToLoad, string XMLFilePathName)
         {
-            ObjectToLoad = LoadFromDocumentFormat(ObjectToLoad, XMLFilePathName, null);
-            return ObjectToLoad;
+            return LoadFromDocumentFormat(ObjectToLoad, XMLFilePathName, null);
         }
 
         /// <summary>
@@ -58,8 +57,7 @@ namespace RalriLin
 
         public virtual object Load(object ObjectToLoad, string XMLFilePathName, IsolatedStorageFile isolatedStorageFolder)
         {
-            ObjectToLoad = LoadFromDocumentFormat(ObjectToLoad, XMLFilePathName, isolatedStorageFolder);
-            return ObjectToLoad;
+            return LoadFromDocumentFormat(ObjectToLoad, XMLFilePathName, isolatedStorageFolder);
         }
 
         /// <summary>
@@ -133,9 +131,7 @@ namespace RalriLin
         /// </summary>
         public virtual bool Save(object ObjectToSave, string XMLFilePathName)
         {
-            bool functionReturnValue = false;
-            functionReturnValue = SaveToDocumentFormat(ObjectToSave, XMLFilePathName, null);
-            return functionReturnValue;
+            return SaveToDocumentFormat(ObjectToSave, XMLFilePathName, null);
         }
         /// <summary>
         /// Any value other than Binary falls back to the XML format.
@@ -174,9 +170,7 @@ namespace RalriLin
         }
         public virtual bool Save(object ObjectToSave, string XMLFilePathName, IsolatedStorageFile isolatedStorageFolder)
         {
-            bool functionReturnValue = false;
-            functionReturnValue = SaveToDocumentFormat(ObjectToSave, XMLFilePathName, isolatedStorageFolder);
-            return functionReturnValue;
+            return SaveToDocumentFormat(ObjectToSave, XMLFilePathName, isolatedStorageFolder);
         }
 
         /// <summary>

@@ -30,8 +30,7 @@ namespace RalriLin
         public static Settings Load(string path)
         {
             ObjectXMLSerializer ser = new ObjectXMLSerializer();
-            Settings o = new Settings();
-            return (Settings)ser.Load(o, path);
+            return (Settings)ser.Load(new Settings(), path);
         }
         public void Save(string path)
         {
