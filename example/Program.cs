@@ -5,7 +5,7 @@ using System.IO;
 namespace RalriLin
 {
     /// <summary>
-    /// Runs the library's jobs on one picture: walks its pixels, stores it as a skin piece, keeps
+    /// Uses the library's classes on one picture: walks its pixels, stores it as a skin piece, keeps
     /// its size in the settings and saves a duplicate as JPEG.
     /// </summary>
     public class Program
